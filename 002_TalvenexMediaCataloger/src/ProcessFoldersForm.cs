@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using Talvenex.MediaCatalogerLib;
 using Talvenex.MediaCatalogerLib.Model;
 using Talvenex.MediaCatalogerLib.TreeProcess;
-using Talvenex.MediaCatalogerLib.TreeProcess.Step;
 
 namespace Talvenex.MediaCataloger
 {

@@ -6,7 +6,6 @@ using System.ComponentModel.DataAnnotations;
 using Talvenex.MediaCatalogerLib.Model.Tracks;
 using Talvenex.MediaCatalogerLib.Model.Meta;
 using MediaInfoLib;
-using Talvenex.MediaCatalogerLib.MetaInfo.Downloader;
 using System.IO;
 using System.Data.Entity.Infrastructure;
 using System.Xml;

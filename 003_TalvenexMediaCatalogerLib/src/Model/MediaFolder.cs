@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Linq;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 using Talvenex.MediaCatalogerLib.Model.Files;
 using Talvenex.MediaCatalogerLib.Model.Meta;
 using Talvenex.MediaCatalogerLib.MetaInfo.Provider;

@@ -58,7 +58,7 @@ namespace Talvenex.MediaCatalogerLib.MetaInfo.Provider
                         BasicVideoMetaInfo info = new BasicVideoMetaInfo(VideoMetaInfoProvider, url);
                         String posterUrl = _data.FindFirstBetween("<img src=\"", "\"");
                         info.PosterData = DownloadData(posterUrl);
-                        info.Title = _data.FindFirstBetween(_data.FindFirstBetween("<b><a href=\"/es/film", "/a></b>"), ">", "<");
+                        info.Title = _data.FindFirstBetween("<b><a href=\"/es/film", "/a></b>").FindFirstBetween(">", "<");
                         // Throws on a result without a year; this loop has no catch, so the whole
                         // search fails.
                         info.Year = Convert.ToInt32(_data.FindFirstBetween("</b>  (", ")  "));

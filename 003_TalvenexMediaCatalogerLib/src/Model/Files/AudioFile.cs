@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Entity;
 using System.ComponentModel.DataAnnotations;
-using Talvenex.MediaCatalogerLib.MetaInfo.Downloader;
+using System.ComponentModel.DataAnnotations.Schema;
 using MediaInfoLib;
 using Talvenex.MediaCatalogerLib.Model.Tracks;
 using Talvenex.MediaCatalogerLib.MetaInfo;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Drawing;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 using Talvenex.MediaCatalogerLib.Model.Tracks;
 using Talvenex.MediaCatalogerLib.MetaInfo.Provider;
 

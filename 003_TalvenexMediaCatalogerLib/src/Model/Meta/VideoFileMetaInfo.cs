@@ -2,12 +2,12 @@ using System.Collections.Generic;
 using System.Data.Entity;
 using System.Data.Entity.ModelConfiguration;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 using Talvenex.MediaCatalogerLib.MetaInfo.Provider;
 using MediaInfoLib;
 using Talvenex.MediaCatalogerLib.MetaInfo;
 using System.Drawing;
 using System.IO;
-using Talvenex.MediaCatalogerLib.MetaInfo.Downloader;
 using Talvenex.MediaCatalogerLib.Model.Files;
 using Talvenex.MediaCatalogerLib.Model.Tracks;
 

@@ -2,6 +2,7 @@ using System;
 using System.Data.Entity;
 using MediaInfoLib;
 using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
 
 namespace Talvenex.MediaCatalogerLib.Model.Tracks
 {

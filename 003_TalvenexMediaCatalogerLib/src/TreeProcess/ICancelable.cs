@@ -1,0 +1,9 @@
+namespace Talvenex.MediaCatalogerLib.TreeProcess
+{
+    public interface ICancelable
+    {
+        bool IsCancelled { get; }
+
+        void Cancel();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Talvenex.MediaCatalogerLib.TreeProcess
+{
+    public interface ITreeVisitor
+    {
+        void Visit(TreeFileItem fileItem);
+
+        void Visit(TreeFolderItem folderItem);
+    }
+}
