@@ -24,10 +24,8 @@ namespace SqlServerCeStandIn
     {
         public static readonly SqlCeStandInProviderServices Instance = new SqlCeStandInProviderServices();
 
-        private const BindingFlags Internal = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-        private static readonly Assembly sqliteEf6 = typeof(SQLiteProviderFactory).Assembly;
-        private static readonly DbProviderServices sqlite = (DbProviderServices)sqliteEf6
-            .GetType("System.Data.SQLite.EF6.SQLiteProviderServices").GetField("Instance", Internal).GetValue(null);
+        private static readonly DbProviderServices sqlite = (DbProviderServices)SqlCeStandInProviderManifest.SqliteEf6
+            .GetType("System.Data.SQLite.EF6.SQLiteProviderServices").GetField("Instance", SqlCeStandInProviderManifest.Internal).GetValue(null);
 
         static SqlCeStandInProviderServices()
         {
@@ -52,7 +50,8 @@ namespace SqlServerCeStandIn
 
         protected override DbCommandDefinition CreateDbCommandDefinition(DbProviderManifest providerManifest, DbCommandTree commandTree)
         {
-            DbCommand command = sqlite.CreateCommandDefinition(providerManifest, commandTree).CreateCommand();
+            DbProviderManifest manifest = ((SqlCeStandInProviderManifest)providerManifest).Sqlite;
+            DbCommand command = sqlite.CreateCommandDefinition(manifest, commandTree).CreateCommand();
             // The generated SQL asks for a function that plain SQLite calls changes().
             command.CommandText = command.CommandText.Replace("last_rows_affected()", "changes()");
             return CreateCommandDefinition(command);
@@ -63,25 +62,9 @@ namespace SqlServerCeStandIn
             return "4.0";
         }
 
-        /// <summary>
-        /// The SQLite provider's own manifest, built around its constructor (which calls a method
-        /// that this System.Data.SQLite lacks), with the store type "image" added as a blob.
-        /// </summary>
         protected override DbProviderManifest GetDbProviderManifest(string manifestToken)
         {
-            Type type = sqliteEf6.GetType("System.Data.SQLite.EF6.SQLiteProviderManifest");
-            var document = new XmlDocument();
-            document.Load(sqliteEf6.GetManifestResourceStream("System.Data.SQLite.SQLiteProviderServices.ProviderManifest.xml"));
-            XmlNode blob = document.DocumentElement.SelectSingleNode("//*[local-name()='Type'][@Name='blob']");
-            XmlElement image = (XmlElement)blob.CloneNode(true);
-            image.SetAttribute("Name", "image");
-            blob.ParentNode.AppendChild(image);
-
-            object manifest = FormatterServices.GetUninitializedObject(type);
-            typeof(DbXmlEnabledProviderManifest).GetConstructor(Internal, null, new[] { typeof(XmlReader) }, null)
-                .Invoke(manifest, new object[] { new XmlNodeReader(document) });
-            type.GetMethod("SetFromOptions", Internal).Invoke(manifest, new object[] { null });
-            return (DbProviderManifest)manifest;
+            return new SqlCeStandInProviderManifest();
         }
 
         protected override bool DbDatabaseExists(DbConnection connection, int? commandTimeout, StoreItemCollection storeItemCollection)
@@ -125,10 +108,10 @@ namespace SqlServerCeStandIn
                     bool identity = set.ElementType.KeyMembers.Count == 1 && p.IsStoreGeneratedIdentity;
                     if (identity)
                         return string.Format("[{0}] INTEGER PRIMARY KEY", p.Name);
-                    string length = p.MaxLength.HasValue && !p.IsMaxLength ? string.Format("({0})", p.MaxLength) : string.Empty;
-                    return string.Format("[{0}] {1}{2}{3}{4}", p.Name, p.TypeName, length,
-                        p.Nullable ? string.Empty : " NOT NULL",
-                        p.PrimitiveType.PrimitiveTypeKind == PrimitiveTypeKind.String ? " COLLATE NOCASE" : string.Empty);
+                    bool text = p.PrimitiveType.PrimitiveTypeKind == PrimitiveTypeKind.String;
+                    return string.Format("[{0}] {1}{2}{3}{4}", p.Name, p.TypeName,
+                        text && p.MaxLength.HasValue ? string.Format("({0})", p.MaxLength) : string.Empty,
+                        p.Nullable ? string.Empty : " NOT NULL", text ? " COLLATE NOCASE" : string.Empty);
                 }).ToList();
                 if (!set.ElementType.KeyProperties.Any(p => p.IsStoreGeneratedIdentity) || set.ElementType.KeyMembers.Count > 1)
                     lines.Add(string.Format("PRIMARY KEY ({0})", Columns(set.ElementType.KeyProperties)));
@@ -170,6 +153,61 @@ namespace SqlServerCeStandIn
                 if (open)
                     connection.Close();
             }
+        }
+    }
+
+    /// <summary>
+    /// The SQLite provider's store types with "image" added as a blob. The SQLite provider's own
+    /// manifest, which its SQL generation needs, is built around its constructor (that calls a
+    /// method this System.Data.SQLite lacks) and answers for every other type.
+    /// </summary>
+    public sealed class SqlCeStandInProviderManifest : DbXmlEnabledProviderManifest
+    {
+        internal const BindingFlags Internal = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        internal static readonly Assembly SqliteEf6 = typeof(SQLiteProviderFactory).Assembly;
+
+        internal readonly DbProviderManifest Sqlite;
+
+        public SqlCeStandInProviderManifest()
+            : base(Types(true))
+        {
+            Type type = SqliteEf6.GetType("System.Data.SQLite.EF6.SQLiteProviderManifest");
+            Sqlite = (DbProviderManifest)FormatterServices.GetUninitializedObject(type);
+            typeof(DbXmlEnabledProviderManifest).GetConstructor(Internal, null, new[] { typeof(XmlReader) }, null)
+                .Invoke(Sqlite, new object[] { Types(false) });
+            type.GetMethod("SetFromOptions", Internal).Invoke(Sqlite, new object[] { null });
+        }
+
+        private static XmlReader Types(bool withImage)
+        {
+            var document = new XmlDocument();
+            document.Load(SqliteEf6.GetManifestResourceStream("System.Data.SQLite.SQLiteProviderServices.ProviderManifest.xml"));
+            if (withImage)
+            {
+                XmlNode blob = document.SelectSingleNode("//*[local-name()='Type'][@Name='blob']");
+                var image = (XmlElement)blob.CloneNode(true);
+                image.SetAttribute("Name", "image");
+                blob.ParentNode.AppendChild(image);
+            }
+            return new XmlNodeReader(document);
+        }
+
+        protected override XmlReader GetDbInformation(string informationType)
+        {
+            return Sqlite.GetInformation(informationType);
+        }
+
+        public override TypeUsage GetEdmType(TypeUsage storeType)
+        {
+            if (storeType.EdmType.Name == "image")
+                return TypeUsage.CreateBinaryTypeUsage(PrimitiveType.GetEdmPrimitiveType(PrimitiveTypeKind.Binary), false);
+            return Sqlite.GetEdmType(storeType);
+        }
+
+        public override TypeUsage GetStoreType(TypeUsage edmType)
+        {
+            TypeUsage storeType = Sqlite.GetStoreType(edmType);
+            return TypeUsage.Create(StoreTypeNameToStorePrimitiveType[storeType.EdmType.Name], storeType.Facets);
         }
     }
 
