@@ -300,6 +300,8 @@ namespace Talvenex.MediaCataloger
             // 
             // statusBar
             // 
+            this.statusBar.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.statusBarLabel});
             this.statusBar.Location = new System.Drawing.Point(0, 549);
             this.statusBar.Name = "statusBar";
             this.statusBar.Size = new System.Drawing.Size(952, 22);
@@ -396,6 +398,8 @@ namespace Talvenex.MediaCataloger
             // 
             // toolBarFilterText
             // 
+            // Mono sizes a tool bar text box to its empty text, leaving no room to type.
+            this.toolBarFilterText.TextBox.MinimumSize = new System.Drawing.Size(170, 0);
             this.toolBarFilterText.Name = "toolBarFilterText";
             this.toolBarFilterText.Size = new System.Drawing.Size(170, 31);
             // 

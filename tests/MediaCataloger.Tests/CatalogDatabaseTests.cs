@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.Reflection;
 using System.Data.Entity;
 using System.Data.Entity.Infrastructure;
 using System.IO;
@@ -20,6 +22,10 @@ namespace MediaCataloger.Tests
         public static void UseFolder(string folder)
         {
             AppDomain.CurrentDomain.SetData("DataDirectory", folder);
+            // A new folder is a new database: Entity Framework initializes each database once in a
+            // process, and the connection string (|DataDirectory|) stays the same.
+            ((IDictionary)typeof(DbContext).Assembly.GetType("System.Data.Entity.Internal.LazyInternalContext")
+                .GetField("InitializedDatabases", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             Database.DefaultConnectionFactory = new SqlCeConnectionFactory("System.Data.SqlServerCe.4.0");
         }
 
@@ -27,8 +33,7 @@ namespace MediaCataloger.Tests
         {
             UseFolder(folder);
             MediaCatalog db = MediaCatalog.CreateMediaCatalog();
-            // A program initializes its database once; each test has a new one in its own folder.
-            db.Database.Initialize(true);
+            db.Database.Initialize(false);
             return db;
         }
 
@@ -105,7 +110,7 @@ namespace MediaCataloger.Tests
             UseFolder(TestPaths.NewFolder("other-model"));
             using (var other = new CE40PerformanceTest.ModelContext())
             {
-                other.Database.Initialize(true);
+                other.Database.Initialize(false);
                 return other.Database.SqlQuery<byte[]>("SELECT Model FROM __MigrationHistory").Single();
             }
         }
