@@ -47,7 +47,7 @@ namespace MediaCataloger.Tests
         public void MediaInfoReadsTagsStreamsAndCover()
         {
             var mi = new MediaInfo();
-            Assert.Equal(1, mi.Open(Path.Combine(TestPaths.Data, "track1.mp3")));
+            Assert.Equal(1, mi.Open(Path.Combine(TestPaths.Data, "music", "AlbumA", "01.mp3")));
             Assert.Equal("Test Artist", mi.Get(StreamKind.General, 0, "Performer"));
             Assert.Equal("Test Album", mi.Get(StreamKind.General, 0, "Album"));
             Assert.Equal(1, mi.Count_Get(StreamKind.Audio));

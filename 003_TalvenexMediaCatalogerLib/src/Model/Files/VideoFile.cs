@@ -48,8 +48,8 @@ namespace Talvenex.MediaCatalogerLib.Model.Files
             for (Int32 count = mi.Count_Get(MediaInfoLib.StreamKind.Audio), i = 0; i < count; i++)
             {
                 var ati = new AudioTrackInfo(db, mi, i);
-                // Tracks reporting the format "vorbis" are not kept.
-                if (ati.Format != "vorbis")
+                // Tracks reporting the format "vorbis", in any case, are not kept.
+                if (!"vorbis".Equals(ati.Format, StringComparison.OrdinalIgnoreCase))
                     this.AudioTracks.Add(ati);
             }
             for (Int32 count = mi.Count_Get(MediaInfoLib.StreamKind.Text), i = 0; i < count; i++)
