@@ -16,8 +16,7 @@ namespace MediaCataloger.Tests
     /// The catalog database as the desktop program opens it: SQL Server Compact connection
     /// factory, MediaCatalog.CreateMediaCatalog() with its initializer, each test in its own folder.
     /// </summary>
-    [Collection("Database")]
-    public class CatalogDatabaseTests
+    static class TestCatalog
     {
         public static void UseFolder(string folder)
         {
@@ -29,19 +28,23 @@ namespace MediaCataloger.Tests
             Database.DefaultConnectionFactory = new SqlCeConnectionFactory("System.Data.SqlServerCe.4.0");
         }
 
-        public static MediaCatalog OpenCatalog(string folder)
+        public static MediaCatalog Open(string folder)
         {
             UseFolder(folder);
             MediaCatalog db = MediaCatalog.CreateMediaCatalog();
             db.Database.Initialize(false);
             return db;
         }
+    }
 
+    [Collection("Database")]
+    public class CatalogDatabaseTests
+    {
         [Fact]
         public void FirstStartCreatesTablesAndSeedIndexesAndLaterStartsKeepTheData()
         {
             string folder = TestPaths.NewFolder("catalog");
-            using (var db = OpenCatalog(folder))
+            using (var db = TestCatalog.Open(folder))
             {
                 db.MediaFolders.Add(new MediaFolder { Location = "/media/films", MediaType = MediaFileType.Video });
                 db.SaveChanges();
@@ -52,7 +55,7 @@ namespace MediaCataloger.Tests
                 Assert.Equal(13, indexes.Count(x => x.StartsWith("FK_") || x.StartsWith("IX_")));
             }
             Assert.True(File.Exists(Path.Combine(folder, "Talvenex.MediaCatalogerLib.Model.MediaCatalog.sdf")));
-            using (var db = OpenCatalog(folder))
+            using (var db = TestCatalog.Open(folder))
             {
                 Assert.Equal("/media/films", db.MediaFolders.Single().Location);
             }
@@ -63,14 +66,14 @@ namespace MediaCataloger.Tests
         {
             byte[] otherModel = OtherModel();
             string folder = TestPaths.NewFolder("catalog-model");
-            using (var db = OpenCatalog(folder))
+            using (var db = TestCatalog.Open(folder))
             {
                 db.MediaFolders.Add(new MediaFolder { Location = "/media/music", MediaType = MediaFileType.Audio });
                 db.SaveChanges();
                 // Another model's metadata in place of the catalog's own.
                 db.Database.ExecuteSqlCommand("UPDATE __MigrationHistory SET Model = @p0", otherModel);
             }
-            using (var db = OpenCatalog(folder))
+            using (var db = TestCatalog.Open(folder))
             {
                 Assert.Empty(db.MediaFolders.ToList());
             }
@@ -80,7 +83,7 @@ namespace MediaCataloger.Tests
         public void ScriptAndModelAreWritten()
         {
             string folder = TestPaths.NewFolder("catalog-files");
-            using (var db = OpenCatalog(folder))
+            using (var db = TestCatalog.Open(folder))
             {
                 db.SaveDDLScript(Path.Combine(folder, "catalog.sql"));
                 db.SaveEdmxModel(Path.Combine(folder, "catalog.edmx"));
@@ -94,7 +97,7 @@ namespace MediaCataloger.Tests
         [Fact]
         public void FilePathsCompareIgnoringCase()
         {
-            using (var db = OpenCatalog(TestPaths.NewFolder("catalog-case")))
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("catalog-case")))
             {
                 var folder = new MediaFolder { Location = "/Media/Films", MediaType = MediaFileType.Video };
                 db.VideoFiles.Add(new VideoFile { Path = "/Media/Films/Alien.mkv", Parent = folder, VideoTrack = new VideoTrackInfo() });
@@ -107,7 +110,7 @@ namespace MediaCataloger.Tests
 
         private static byte[] OtherModel()
         {
-            UseFolder(TestPaths.NewFolder("other-model"));
+            TestCatalog.UseFolder(TestPaths.NewFolder("other-model"));
             using (var other = new CE40PerformanceTest.ModelContext())
             {
                 other.Database.Initialize(false);

@@ -92,7 +92,7 @@ namespace MediaCataloger.Tests
                     }
                     Thread.Sleep(100);
                 }
-                lock (output) Assert.True(false, "no \"" + expected + "\" in: " + output);
+                lock (output) Assert.Fail("no \"" + expected + "\" in: " + output);
             }
 
             public void Dispose()

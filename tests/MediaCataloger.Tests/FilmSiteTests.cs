@@ -27,7 +27,7 @@ namespace MediaCataloger.Tests
         {
             // As in the program, the catalog is opened before the first web request: under this
             // test host, configuration sections not read before that request are not found after it.
-            CatalogDatabaseTests.OpenCatalog(TestPaths.NewFolder("film-site")).Dispose();
+            TestCatalog.Open(TestPaths.NewFolder("film-site")).Dispose();
             var probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -106,7 +106,7 @@ namespace MediaCataloger.Tests
             int heatId;
             foreach (string name in new[] { "Heat.mkv", "Holiday.mkv", "Aliens [HD].mkv" })
                 System.IO.File.Copy(Path.Combine(location, "Alien.mkv"), Path.Combine(location, name));
-            using (var db = CatalogDatabaseTests.OpenCatalog(TestPaths.NewFolder("films")))
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("films")))
             {
                 var folder = db.MediaFolders.Add(new MediaFolder { Location = location, MediaType = MediaFileType.Video, VideoMetaInfoProviderType = VideoMetaInfoProviderEnum.FilmAffinity });
                 db.SaveChanges();

@@ -43,7 +43,7 @@ namespace MediaCataloger.Tests
         [Fact]
         public void AudioFoldersMakeOneAlbumEachAndSkipCataloguedFiles()
         {
-            using (var db = CatalogDatabaseTests.OpenCatalog(TestPaths.NewFolder("process-audio")))
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("process-audio")))
             {
                 var folder = db.MediaFolders.Add(new MediaFolder { Location = CopyOfData("music"), MediaType = MediaFileType.Audio });
                 db.SaveChanges();
@@ -65,7 +65,7 @@ namespace MediaCataloger.Tests
         [Fact]
         public void FilesMissingOnDiskAreRemovedOnTheNextRun()
         {
-            using (var db = CatalogDatabaseTests.OpenCatalog(TestPaths.NewFolder("process-missing")))
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("process-missing")))
             {
                 string location = CopyOfData("music");
                 var folder = db.MediaFolders.Add(new MediaFolder { Location = location, MediaType = MediaFileType.Audio });
@@ -81,7 +81,7 @@ namespace MediaCataloger.Tests
         [Fact]
         public void VideoFilesKeepTheirVideoTrackAudioTracksButVorbisAndSubtitleLanguages()
         {
-            using (var db = CatalogDatabaseTests.OpenCatalog(TestPaths.NewFolder("process-video")))
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("process-video")))
             {
                 var folder = db.MediaFolders.Add(new MediaFolder { Location = CopyOfData("video"), MediaType = MediaFileType.Video });
                 db.SaveChanges();
@@ -100,7 +100,7 @@ namespace MediaCataloger.Tests
         [Fact]
         public void RemovingAFolderRemovesItsFilesAndTheAlbumsLeftWithoutFiles()
         {
-            using (var db = CatalogDatabaseTests.OpenCatalog(TestPaths.NewFolder("remove-folder")))
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("remove-folder")))
             {
                 string first = CopyOfData("music"), second = CopyOfData("music");
                 Directory.Delete(Path.Combine(second, "AlbumB"), true);
@@ -129,7 +129,7 @@ namespace MediaCataloger.Tests
         [Fact]
         public void AnAlbumKeepsWhatItsTracksAgreeOn()
         {
-            using (var db = CatalogDatabaseTests.OpenCatalog(TestPaths.NewFolder("album-merge")))
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("album-merge")))
             {
                 var agree = new AudioAlbumMetalnfo(db, new List<AudioFileMetaInfo> { Tag("A", "X", "Rock", 1999), null, Tag("A", "X", "Rock", 1999) });
                 Assert.Equal(new object[] { "A", "X", "Rock", 1999 }, new object[] { agree.Artist, agree.Album, agree.Genre.Name, agree.Year });

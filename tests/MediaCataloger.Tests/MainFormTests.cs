@@ -19,7 +19,7 @@ namespace MediaCataloger.Tests
         private static MainForm Start(bool seeded)
         {
             string folder = TestPaths.NewFolder("mainform");
-            using (var db = CatalogDatabaseTests.OpenCatalog(folder))
+            using (var db = TestCatalog.Open(folder))
             {
                 if (seeded)
                     CatalogSeed.Fill(db);
@@ -48,7 +48,7 @@ namespace MediaCataloger.Tests
         public void StartCreatesTheCatalogAndListsTheVideoGenres()
         {
             string folder = TestPaths.NewFolder("first-start");
-            CatalogDatabaseTests.UseFolder(folder);
+            TestCatalog.UseFolder(folder);
             using (var form = new MainForm())
             {
                 form.Show();

@@ -20,7 +20,7 @@ namespace MediaCataloger.Tests
     {
         private static MainForm StartMain()
         {
-            CatalogDatabaseTests.UseFolder(TestPaths.NewFolder("folders"));
+            TestCatalog.UseFolder(TestPaths.NewFolder("folders"));
             var main = new MainForm();
             main.Show();
             return main;
