@@ -150,7 +150,7 @@ namespace MediaCataloger.Tests
             using (var manage = OpenManage(main))
             {
                 string music = TestPaths.NewFolder("many");
-                for (int i = 0; i < 15; i++)
+                for (int i = 0; i < 30; i++)
                     Directory.Move(FolderProcessorTests.CopyOfData("music"), Path.Combine(music, "copy" + i));
                 AddFolder(manage, music, MediaFileType.Audio, VideoMetaInfoProviderEnum.None);
                 Folders(manage).Items[0].Checked = true;
@@ -165,7 +165,7 @@ namespace MediaCataloger.Tests
                 Assert.Equal(new[] { "Do you want to cancel ongoing operations?", "Operation cancelled" }, texts);
                 Assert.False(process.Visible);
                 Assert.True(Control<FolderProcessor>(process, "currentProcessor").IsFinished);
-                Assert.True(Control<MediaCatalog>(main, "db").AudioFiles.Count() < 45);
+                Assert.True(Control<MediaCatalog>(main, "db").AudioFiles.Count() < 90);
             }
         }
     }
