@@ -16,7 +16,7 @@ namespace MediaCataloger.Tests
         public void WritesAndReadsKeepTheirItemsAcrossStarts()
         {
             string folder = TestPaths.NewFolder("console");
-            string build = TestPaths.Output.Replace(Path.Combine("tests", "MediaCataloger.Tests"), "001_CE40PerformanceTest");
+            string build = TestPaths.OutputOf("001_CE40PerformanceTest");
             foreach (string file in Directory.GetFiles(build))
                 if (Path.GetExtension(file) != ".sdf")
                     File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));

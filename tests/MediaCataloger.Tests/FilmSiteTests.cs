@@ -32,7 +32,7 @@ namespace MediaCataloger.Tests
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
-            string exe = Path.Combine(TestPaths.Output.Replace(Path.Combine("tests", "MediaCataloger.Tests"), Path.Combine("stubs", "FilmSite")), "FilmSite.exe");
+            string exe = Path.Combine(TestPaths.OutputOf(Path.Combine("stubs", "FilmSite")), "FilmSite.exe");
             server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true });
             server.StandardOutput.ReadLine();
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + port);

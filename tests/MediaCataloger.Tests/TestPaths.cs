@@ -9,6 +9,14 @@ namespace MediaCataloger.Tests
 
         public static string Data { get { return Path.Combine(Output, "Data"); } }
 
+        /// <summary>
+        /// Another project's build output, in the same configuration as the tests.
+        /// </summary>
+        public static string OutputOf(string project)
+        {
+            return Output.Replace(Path.Combine("tests", "MediaCataloger.Tests"), project);
+        }
+
         public static string NewFolder(string name)
         {
             string folder = Path.Combine(Path.GetTempPath(), "mediacataloger-tests", name + "-" + Guid.NewGuid().ToString("N"));
