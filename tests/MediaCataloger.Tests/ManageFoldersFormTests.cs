@@ -21,6 +21,14 @@ namespace MediaCataloger.Tests
         private static MainForm StartMain()
         {
             TestCatalog.UseFolder(TestPaths.NewFolder("folders"));
+            return StartAgain();
+        }
+
+        /// <summary>
+        /// The program started again on the same catalog: a new main window, so a new catalog context.
+        /// </summary>
+        private static MainForm StartAgain()
+        {
             var main = new MainForm();
             main.Show();
             return main;
@@ -109,22 +117,23 @@ namespace MediaCataloger.Tests
         }
 
         [Fact]
-        public void RemoveAsksAndRemovesOnlyTheCheckedFolders()
+        public void RemoveAfterARestartAsksAndRemovesOnlyTheCheckedFolders()
         {
+            string first = FolderProcessorTests.CopyOfData("music"), second = FolderProcessorTests.CopyOfData("music");
+            Directory.Delete(Path.Combine(first, "AlbumA"), true);
+            Directory.Delete(Path.Combine(second, "AlbumB"), true);
             using (var main = StartMain())
             using (var manage = OpenManage(main))
             {
-                string first = FolderProcessorTests.CopyOfData("music"), second = FolderProcessorTests.CopyOfData("music");
-                Directory.Delete(Path.Combine(first, "AlbumA"), true);
-                Directory.Delete(Path.Combine(second, "AlbumB"), true);
                 AddFolder(manage, first, MediaFileType.Audio, VideoMetaInfoProviderEnum.None);
                 AddFolder(manage, second, MediaFileType.Audio, VideoMetaInfoProviderEnum.None);
                 Folders(manage).Items[0].Checked = true;
                 Folders(manage).Items[1].Checked = true;
                 ProcessChecked(manage, process => { });
-                Folders(manage).Items[0].Checked = false;
-                Folders(manage).Items[1].Checked = false;
-
+            }
+            using (var main = StartAgain())
+            using (var manage = OpenManage(main))
+            {
                 var texts = new List<string>();
                 Answer(() => Click(manage, "removeFoldersButton"), MessageBox(DialogResult.OK, texts));
                 Folders(manage).Items[1].Checked = true;
