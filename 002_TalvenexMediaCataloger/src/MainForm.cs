@@ -111,8 +111,10 @@ namespace Talvenex.MediaCataloger
 
         private void toolBarManageFoldersButton_Click(object sender, EventArgs e)
         {
-            ManageFoldersForm form = new ManageFoldersForm(db);
-            form.ShowDialog();
+            using (ManageFoldersForm form = new ManageFoldersForm(db))
+            {
+                form.ShowDialog();
+            }
         }
 
         private void toolBarStatisticsButton_Click(object sender, EventArgs e)

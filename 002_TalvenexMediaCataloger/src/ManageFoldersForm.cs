@@ -46,27 +46,28 @@ namespace Talvenex.MediaCataloger
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
         private void addFolderButton_Click(object sender, EventArgs e)
         {
-            AddFolderForm addFolderForm = new AddFolderForm();
+            using (AddFolderForm addFolderForm = new AddFolderForm())
+            {
+                if (addFolderForm.ShowDialog() != DialogResult.OK) return;
 
-            if (addFolderForm.ShowDialog() != DialogResult.OK) return;
+                Cursor = Cursors.WaitCursor;
 
-            Cursor = Cursors.WaitCursor;
+                MediaFolder folder = new MediaFolder();
 
-            MediaFolder folder = new MediaFolder();
+                folder.Location = addFolderForm.FolderLocation;
+                folder.MediaType = addFolderForm.FolderMediaType;
+                folder.VideoMetaInfoProviderType = addFolderForm.FolderInformationProvider;
 
-            folder.Location = addFolderForm.FolderLocation;
-            folder.MediaType = addFolderForm.FolderMediaType;
-            folder.VideoMetaInfoProviderType = addFolderForm.FolderInformationProvider;
+                db.MediaFolders.Add(folder);
+                // The folder is saved before it is listed, so a failed save leaves no row for it.
+                db.SaveChanges();
 
-            db.MediaFolders.Add(folder);
-            // The folder is saved before it is listed, so a failed save leaves no row for it.
-            db.SaveChanges();
+                AddFolderToList(folder);
 
-            AddFolderToList(folder);
+                UpdateFolderCountLabel();
 
-            UpdateFolderCountLabel();
-
-            Cursor = Cursors.Default;
+                Cursor = Cursors.Default;
+            }
         }
 
 
@@ -130,9 +131,10 @@ namespace Talvenex.MediaCataloger
 
             // The dialog gets this form's database context and only the checked folders, in the
             // order they were checked.
-            ProcessFoldersForm processFoldersForm = new ProcessFoldersForm(db, folders);
-
-            processFoldersForm.ShowDialog();
+            using (ProcessFoldersForm processFoldersForm = new ProcessFoldersForm(db, folders))
+            {
+                processFoldersForm.ShowDialog();
+            }
         }
 
         #endregion
