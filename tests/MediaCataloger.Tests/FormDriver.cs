@@ -28,7 +28,7 @@ namespace MediaCataloger.Tests
         }
 
         /// <summary>
-        /// Runs the action; each modal window it opens goes to the next answer, in order.
+        /// Runs the action; each modal window it opens goes to the next answer, in the order the windows opened.
         /// </summary>
         public static void Answer(Action action, params Action<Form>[] answers)
         {
@@ -38,7 +38,7 @@ namespace MediaCataloger.Tests
             {
                 timer.Tick += (sender, e) =>
                 {
-                    Form form = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible && !answered.Contains(x));
+                    Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(x => x.Modal && x.Visible && !answered.Contains(x));
                     if (form != null && queue.Count > 0)
                     {
                         answered.Add(form);
