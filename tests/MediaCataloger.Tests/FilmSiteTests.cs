@@ -52,6 +52,7 @@ namespace MediaCataloger.Tests
         [Fact]
         public void SearchReadsTheResultsListOrTheFilmsOwnPage()
         {
+            // Alien 5 has no year on the results page: it is left out, the others are returned.
             BasicVideoMetaInfo[] several = provider.Search("ALIEN");
             Assert.Equal(new[] { "Alien (1979)", "Aliens (1986)", "Alien 3 (1992)" }, several.Select(x => x.ToString()));
             Assert.EndsWith("/es/film102.html", several[1].VideoMetaInfoProviderUrl);

@@ -79,6 +79,51 @@ namespace MediaCataloger.Tests
         }
 
         [Fact]
+        public void AFolderWhoseFilesFailToSaveDoesNotStopTheNextFolders()
+        {
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("process-failed-save")))
+            {
+                // The inner folder's paths are longer than the Path column; it is saved before the
+                // files of the folder that holds it.
+                string location = CopyOfData("music");
+                Directory.Move(Path.Combine(location, "AlbumA"), Path.Combine(location, "AlbumB", new string('a', 250)));
+                var folder = db.MediaFolders.Add(new MediaFolder { Location = location, MediaType = MediaFileType.Audio });
+                db.SaveChanges();
+                Process(db, folder);
+                Assert.Equal(Path.Combine(location, "AlbumB", "01.mp3"), db.AudioFiles.Single().Path);
+                Assert.Equal("Night Songs", db.Albums.Single().Album);
+            }
+        }
+
+        [Fact]
+        public void ACancelDuringTheRemoveStepAddsNoFiles()
+        {
+            using (var db = TestCatalog.Open(TestPaths.NewFolder("process-cancel")))
+            {
+                var folder = db.MediaFolders.Add(new MediaFolder { Location = CopyOfData("music"), MediaType = MediaFileType.Audio });
+                db.SaveChanges();
+                var processor = new FolderProcessor(db, folder);
+                Thread canceller = null;
+                processor.OnProcessStepStatus += (name, stop, index, total) =>
+                {
+                    if (name == "Remove Non-existing Files" && !stop)
+                    {
+                        // Cancel waits for the processor's thread, so another thread calls it.
+                        canceller = new Thread(processor.Cancel);
+                        canceller.Start();
+                        while (!processor.IsCancelled)
+                            Thread.Sleep(10);
+                    }
+                };
+                processor.Process();
+                while (!processor.IsFinished)
+                    Thread.Sleep(50);
+                canceller.Join();
+                Assert.Equal(0, db.AudioFiles.Count());
+            }
+        }
+
+        [Fact]
         public void VideoFilesKeepTheirVideoTrackAudioTracksButVorbisAndSubtitleLanguages()
         {
             using (var db = TestCatalog.Open(TestPaths.NewFolder("process-video")))

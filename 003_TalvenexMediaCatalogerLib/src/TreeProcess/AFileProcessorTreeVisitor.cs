@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Data.Entity;
 using System.Data.Entity.Validation;
 using System.Data.Entity.Infrastructure;
 
@@ -87,7 +88,8 @@ namespace Talvenex.MediaCatalogerLib.TreeProcess
             try
             {
                 files.ForEach(x => x.Add(db));
-                // Validation and update failures are written to the trace and the scan goes on.
+                // Validation and update failures are written to the trace and the folder's unsaved
+                // records are dropped from the context, so later folders still save.
                 db.SaveChanges();
             }
             catch (DbEntityValidationException exc)
@@ -101,6 +103,7 @@ namespace Talvenex.MediaCatalogerLib.TreeProcess
                     }
                 }
                 Trace.TraceError("--------------------------------------------");
+                db.ChangeTracker.Entries().Where(x => x.State == EntityState.Added).ToList().ForEach(x => x.State = EntityState.Detached);
             }
             catch (DbUpdateException exc)
             {
@@ -109,6 +112,7 @@ namespace Talvenex.MediaCatalogerLib.TreeProcess
                 {
                     Trace.TraceError("ERROR - {0}|{1}: {2}", result.State.ToString(), result.Entity.GetType().ToString(), exc.Message);
                 }
+                db.ChangeTracker.Entries().Where(x => x.State == EntityState.Added).ToList().ForEach(x => x.State = EntityState.Detached);
             }
         }
 

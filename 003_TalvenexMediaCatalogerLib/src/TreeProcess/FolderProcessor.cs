@@ -110,8 +110,6 @@ namespace Talvenex.MediaCatalogerLib.TreeProcess
             if (this.IsCancelled)
                 return;
 
-            // No cancel check follows this step, so a cancel arriving during it still runs Add New
-            // Files.
             stepName = "Remove Non-existing Files";
             this.FireProcessStepStatus(stepName, false, stepIndex, 4);
             // Skipped when the folder location is missing, so an unreachable folder does not wipe
@@ -133,6 +131,8 @@ namespace Talvenex.MediaCatalogerLib.TreeProcess
                 }
             }
             this.FireProcessStepStatus(stepName, true, stepIndex++, 4);
+            if (this.IsCancelled)
+                return;
 
             stepName = "Add New Files";
             this.FireProcessStepStatus(stepName, false, stepIndex, 4);

@@ -59,9 +59,11 @@ namespace Talvenex.MediaCatalogerLib.MetaInfo.Provider
                         String posterUrl = _data.FindFirstBetween("<img src=\"", "\"");
                         info.PosterData = DownloadData(posterUrl);
                         info.Title = _data.FindFirstBetween("<b><a href=\"/es/film", "/a></b>").FindFirstBetween(">", "<");
-                        // Throws on a result without a year; this loop has no catch, so the whole
-                        // search fails.
-                        info.Year = Convert.ToInt32(_data.FindFirstBetween("</b>  (", ")  "));
+                        // A result without a readable year is left out; the other results are kept.
+                        int year;
+                        if (!Int32.TryParse(_data.FindFirstBetween("</b>  (", ")  "), out year))
+                            continue;
+                        info.Year = year;
                         metaInfos.Add(info);
                     }
                 }
