@@ -170,7 +170,7 @@ namespace Talvenex.MediaCataloger
                 {
                     q = q.Where(x =>
                         x.Path.ToUpper().Contains(filter)
-                        || (null != x.VideoMetaInfo && x.VideoMetaInfo.Title.ToUpper().Contains(filter)));
+                        || (null != x.VideoMetaInfo && null != x.VideoMetaInfo.Title && x.VideoMetaInfo.Title.ToUpper().Contains(filter)));
                 }
 
                 mediaItemsListView.Fill(q);
@@ -198,7 +198,8 @@ namespace Talvenex.MediaCataloger
                 // if any filter criteria was entered
                 if (!String.IsNullOrEmpty(filter))
                 {
-                    q = q.Where(x => x.Artist.ToUpper().Contains(filter) || x.Album.ToUpper().Contains(filter));
+                    q = q.Where(x => (null != x.Artist && x.Artist.ToUpper().Contains(filter))
+                        || (null != x.Album && x.Album.ToUpper().Contains(filter)));
                 }
 
                 mediaItemsListView.Fill(q);
@@ -266,6 +267,10 @@ namespace Talvenex.MediaCataloger
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && (db != null))
+            {
+                db.Dispose();
             }
             base.Dispose(disposing);
         }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Talvenex.MediaCataloger;
+using Talvenex.MediaCatalogerLib.Model;
 using Talvenex.MediaCatalogerLib.Model.Files;
 using Talvenex.MediaCatalogerLib.Model.Meta;
 using Xunit;
@@ -96,6 +97,8 @@ namespace MediaCataloger.Tests
                 Assert.Equal(new[] { "Alien (1979)" }, Search(form, 0, "aLIEn"));
                 Assert.Equal(new[] { "Holiday" }, Search(form, 0, "holiday.MKV"));
                 Assert.Empty(Search(form, 2, "alien"));
+                Control<MediaCatalog>(form, "db").Films.Single(x => x.Title == "Heat").Title = null;
+                Assert.Equal(new[] { "Holiday" }, Search(form, 0, "holiday"));
             }
         }
 
@@ -110,6 +113,8 @@ namespace MediaCataloger.Tests
                 Assert.Equal(new[] { "Other Band - Night Songs" }, Search(form, 2, ""));
                 Assert.Equal(new[] { "Test Artist - Test Album" }, Search(form, 0, "test artist"));
                 Assert.Equal(new[] { "Other Band - Night Songs" }, Search(form, 0, "NIGHT"));
+                Control<MediaCatalog>(form, "db").Albums.Single(x => x.Album == "Test Album").Artist = null;
+                Assert.Equal(new[] { " - Test Album" }, Search(form, 0, "album"));
             }
         }
 
