@@ -179,7 +179,7 @@ namespace Talvenex.MediaCataloger
             {
                 // As with video, filtering happens in memory. Genre is included so the genre
                 // checks below do not load it row by row.
-                IEnumerable<AudioAlbumMetalnfo> q = db.Albums
+                IEnumerable<AudioAlbumMetaInfo> q = db.Albums
                     .Include(x => x.Genre)
                     .AsEnumerable();
 
@@ -256,9 +256,9 @@ namespace Talvenex.MediaCataloger
             {
                 mediaDetail.ShowDetails(metaTag as VideoFile);
             }
-            else if (metaTag is AudioAlbumMetalnfo)
+            else if (metaTag is AudioAlbumMetaInfo)
             {
-                mediaDetail.ShowDetails(metaTag as AudioAlbumMetalnfo);
+                mediaDetail.ShowDetails(metaTag as AudioAlbumMetaInfo);
             }
         }
 

@@ -34,11 +34,11 @@ namespace Talvenex.MediaCataloger
             EndUpdate();
         }
 
-        public void Fill(IEnumerable<AudioAlbumMetalnfo> albums)
+        public void Fill(IEnumerable<AudioAlbumMetaInfo> albums)
         {
             BeginUpdate();
             Items.Clear();
-            foreach (AudioAlbumMetalnfo album in albums)
+            foreach (AudioAlbumMetaInfo album in albums)
             {
                 var item = new ListViewItem(string.Format("{0} - {1}", album.Artist, album.Album));
                 item.SubItems.Add(string.Format("{0}  |  {1}", album.Genre.Name, album.Year));

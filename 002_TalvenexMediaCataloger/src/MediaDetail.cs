@@ -75,7 +75,7 @@ namespace Talvenex.MediaCataloger
             detailsTextBox.Text = text.ToString();
         }
 
-        public void ShowDetails(AudioAlbumMetalnfo album)
+        public void ShowDetails(AudioAlbumMetaInfo album)
         {
             shownFilm = null;
             StringWriter text = new StringWriter();

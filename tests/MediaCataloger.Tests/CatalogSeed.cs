@@ -55,7 +55,7 @@ namespace MediaCataloger.Tests
             {
                 Path = folder.Location + "/" + album + "/01.mp3", Parent = folder, Title = "First", Index = 1, DurationMilliseconds = 180000,
                 AudioTrack = new AudioTrackInfo { Format = "MPEG Audio", ChannelCount = 2, SamplingRate = 44100, Bitrate = 192000, Language = new LanguageCode() },
-                AlbumInfo = new AudioAlbumMetalnfo { Artist = artist, Album = album, Year = 2001, Genre = new AudioGenre { Name = genre }, Cover = new AlbumCover() },
+                AlbumInfo = new AudioAlbumMetaInfo { Artist = artist, Album = album, Year = 2001, Genre = new AudioGenre { Name = genre }, Cover = new AlbumCover() },
             };
         }
     }

@@ -176,11 +176,11 @@ namespace MediaCataloger.Tests
         {
             using (var db = TestCatalog.Open(TestPaths.NewFolder("album-merge")))
             {
-                var agree = new AudioAlbumMetalnfo(db, new List<AudioFileMetaInfo> { Tag("A", "X", "Rock", 1999), null, Tag("A", "X", "Rock", 1999) });
+                var agree = new AudioAlbumMetaInfo(db, new List<AudioFileMetaInfo> { Tag("A", "X", "Rock", 1999), null, Tag("A", "X", "Rock", 1999) });
                 Assert.Equal(new object[] { "A", "X", "Rock", 1999 }, new object[] { agree.Artist, agree.Album, agree.Genre.Name, agree.Year });
                 Assert.NotNull(agree.Cover);
 
-                var disagree = new AudioAlbumMetalnfo(db, new List<AudioFileMetaInfo> { Tag("A", "X", "Rock", 1999), Tag("B", "Y", "Jazz", 2001) });
+                var disagree = new AudioAlbumMetaInfo(db, new List<AudioFileMetaInfo> { Tag("A", "X", "Rock", 1999), Tag("B", "Y", "Jazz", 2001) });
                 Assert.Equal(new object[] { "Multiple", "Multiple", "Multiple", 0 }, new object[] { disagree.Artist, disagree.Album, disagree.Genre.Name, disagree.Year });
             }
         }

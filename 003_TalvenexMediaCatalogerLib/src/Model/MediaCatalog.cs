@@ -22,7 +22,7 @@ namespace Talvenex.MediaCatalogerLib.Model
         public DbSet<LanguageCode> Languages { get; set; }
         public DbSet<AudioGenre> AudioGenres { get; set; }
         public DbSet<VideoGenre> VideoGenres { get; set; }
-        public DbSet<AudioAlbumMetalnfo> Albums { get; set; }
+        public DbSet<AudioAlbumMetaInfo> Albums { get; set; }
         public DbSet<VideoFileMetaInfo> Films { get; set; }
         public DbSet<VideoPerson> VideoPersons { get; set; }
         public DbSet<AudioTrackInfo> AudioTracks { get; set; }
@@ -124,7 +124,7 @@ namespace Talvenex.MediaCatalogerLib.Model
         #region Model Config
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
-            modelBuilder.Configurations.Add(new AudioAlbumMetalnfoConfiguration());
+            modelBuilder.Configurations.Add(new AudioAlbumMetaInfoConfiguration());
             modelBuilder.Configurations.Add(new VideoFileConfiguration());
             modelBuilder.Configurations.Add(new VideoFileMetaInfoConfiguration());
 

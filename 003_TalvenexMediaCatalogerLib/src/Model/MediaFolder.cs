@@ -74,7 +74,7 @@ namespace Talvenex.MediaCatalogerLib.Model
             this.Files.ToList().ForEach(delegate(MediaFile x) { x.Remove(db); });
             db.MediaFolders.Remove(this);
             if (MediaType == MediaFileType.Audio)
-                db.Albums.Include(x => x.Cover).ToList().Where(x => x.AudioFiles.Count == 0).ToList().ForEach(delegate(AudioAlbumMetalnfo x) { db.Albums.Remove(x); });
+                db.Albums.Include(x => x.Cover).ToList().Where(x => x.AudioFiles.Count == 0).ToList().ForEach(delegate(AudioAlbumMetaInfo x) { db.Albums.Remove(x); });
              
         }
     }

@@ -43,9 +43,9 @@ namespace Talvenex.MediaCatalogerLib.TreeProcess
 
             // Tracks whose tags could not be read are excluded from the album merge.
             List<AudioFileMetaInfo> trackInfos = files.Select(x => x.AlbumTrackInfo).Where(x => x != null).ToList();
-            AudioAlbumMetalnfo albumInfo = new AudioAlbumMetalnfo(db, trackInfos);
+            AudioAlbumMetaInfo albumInfo = new AudioAlbumMetaInfo(db, trackInfos);
             // get or store albumInfo
-            AudioAlbumMetalnfo aInfo = db.Albums.FirstOrDefault(x => x.Artist.Equals(albumInfo.Artist) && x.Album.Equals(albumInfo.Album));
+            AudioAlbumMetaInfo aInfo = db.Albums.FirstOrDefault(x => x.Artist.Equals(albumInfo.Artist) && x.Album.Equals(albumInfo.Album));
             if (aInfo != null)
             {
                 albumInfo = aInfo;

@@ -33,7 +33,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Files
         /// It is LAZY LOADING so multiple instances of an album should not exist.
         /// </summary>
         [Required]
-        public virtual AudioAlbumMetalnfo AlbumInfo { get; set; }
+        public virtual AudioAlbumMetaInfo AlbumInfo { get; set; }
         #endregion
 
         public override void Add(MediaCatalog db)

@@ -17,11 +17,11 @@ namespace Talvenex.MediaCatalogerLib.Model.Meta
 
     public class AudioGenre : MediaGenre
     {
-        public virtual ICollection<AudioAlbumMetalnfo> AudioAlbums { get; set; }
+        public virtual ICollection<AudioAlbumMetaInfo> AudioAlbums { get; set; }
 
         public AudioGenre()
         {
-            AudioAlbums = new List<AudioAlbumMetalnfo>();
+            AudioAlbums = new List<AudioAlbumMetaInfo>();
         }
     }
 

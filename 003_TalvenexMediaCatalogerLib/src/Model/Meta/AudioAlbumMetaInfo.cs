@@ -11,10 +11,10 @@ namespace Talvenex.MediaCatalogerLib.Model.Meta
 {
     /// <summary>
     /// An album row shared by AlbumCover through the same table name, so cover bytes live in this
-    /// row.
+    /// row. The table keeps the name that existing catalog databases hold.
     /// </summary>
     [Table("AudioAlbumMetalnfo")]
-    public class AudioAlbumMetalnfo
+    public class AudioAlbumMetaInfo
     {
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Meta
             }
         }
 
-        public AudioAlbumMetalnfo()
+        public AudioAlbumMetaInfo()
         {
             AudioFiles = new List<AudioFile>();
         }
@@ -82,7 +82,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Meta
         /// <summary>
         /// Reads album tags from the first general stream of one file.
         /// </summary>
-        public AudioAlbumMetalnfo(MediaCatalog db, MediaInfo mi)
+        public AudioAlbumMetaInfo(MediaCatalog db, MediaInfo mi)
             : this()
         {
             Artist = mi.Get(StreamKind.General, 0, "Performer");
@@ -106,7 +106,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Meta
         /// Builds an album from its tracks: a field keeps its value only when all non-null tracks
         /// agree, otherwise it becomes MultipleValues, or 0 for the year.
         /// </summary>
-        public AudioAlbumMetalnfo(MediaCatalog db, ICollection<AudioFileMetaInfo> trackInfos)
+        public AudioAlbumMetaInfo(MediaCatalog db, ICollection<AudioFileMetaInfo> trackInfos)
             : this()
         {
             // Null entries are skipped; an empty list yields MultipleValues for text fields
@@ -155,7 +155,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Meta
         private System.Drawing.Image coverImage;
 
         [Key]
-        public Int32 AudioAlbumMetalnfo { get; set; }
+        public Int32 AudioAlbumMetaInfo { get; set; }
 
         [Column(TypeName = "image")]
         public byte[] CoverData
@@ -188,7 +188,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Meta
     /// Per-track tag holder, never stored in the database.
     /// </summary>
     [NotMapped]
-    public class AudioFileMetaInfo : AudioAlbumMetalnfo
+    public class AudioFileMetaInfo : AudioAlbumMetaInfo
     {
         public String Title { get; set; }
 
@@ -206,9 +206,9 @@ namespace Talvenex.MediaCatalogerLib.Model.Meta
         }
     }
 
-    class AudioAlbumMetalnfoConfiguration : EntityTypeConfiguration<AudioAlbumMetalnfo>
+    class AudioAlbumMetaInfoConfiguration : EntityTypeConfiguration<AudioAlbumMetaInfo>
     {
-        internal AudioAlbumMetalnfoConfiguration()
+        internal AudioAlbumMetaInfoConfiguration()
         {
             // One-to-one with the album as principal; a cover must exist for every album.
             HasRequired(a => a.Cover)
