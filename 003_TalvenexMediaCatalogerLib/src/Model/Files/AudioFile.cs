@@ -59,7 +59,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Files
             Index = AlbumTrackInfo.Index;
         }
 
-        protected override void BuildMetaInfo(MediaCatalog db, global::Talvenex.MediaCatalogerLib.MetaInfo.Provider.VideoMetaInfoProviderEnum vmipt)
+        protected override void BuildMetaInfo(MediaCatalog db, VideoMetaInfoProviderEnum vmipt)
         {
             // Nothing to do here, AlbumInfo should be already initialized
         }

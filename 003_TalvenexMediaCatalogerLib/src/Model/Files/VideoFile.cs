@@ -54,9 +54,8 @@ namespace Talvenex.MediaCatalogerLib.Model.Files
             }
             for (Int32 count = mi.Count_Get(MediaInfoLib.StreamKind.Text), i = 0; i < count; i++)
             {
-                var s = mi.Get(MediaInfoLib.StreamKind.Text, i, "Language");
                 // One entry per text stream, so two streams of the same language give two entries.
-                this.SubtitleTracks.Add(db.GetLanguageCode( s));
+                this.SubtitleTracks.Add(db.GetLanguageCode(mi.Get(MediaInfoLib.StreamKind.Text, i, "Language")));
             }
         }
         /// <summary>
@@ -74,7 +73,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Files
                 val = db.Films.FirstOrDefault(x => x.Title.ToUpper().Contains(searchName));
             if (val == null)
             {
-                MetaInfo.Provider.IVideoMetaInfoProvider prov = VideoMetaInfoProviderFactory.CreateProvider(vmipt);
+                IVideoMetaInfoProvider prov = VideoMetaInfoProviderFactory.CreateProvider(vmipt);
                 if (prov != null)
                 {
                     MetaInfo.BasicVideoMetaInfo[] results = prov.Search(searchName);
@@ -87,8 +86,7 @@ namespace Talvenex.MediaCatalogerLib.Model.Files
                     // No acceptable result leaves VideoMetaInfo null.
                     if (info != null)
                     {
-                        var o = prov.GetFilmInfo(info.VideoMetaInfoProviderUrl);
-                        val = new VideoFileMetaInfo(db, o, this);
+                        val = new VideoFileMetaInfo(db, prov.GetFilmInfo(info.VideoMetaInfoProviderUrl), this);
                     }
                 }
             }
