@@ -19,7 +19,7 @@ namespace Talvenex.MediaCataloger
     /// </summary>
     public class MainForm : Form
     {
-        private Talvenex.MediaCatalogerLib.Model.MediaCatalog db;
+        private MediaCatalog db;
         /// <summary>
         /// Sentinel ids for the two placeholder genre entries. The search handler compares against
         /// them to tell "no genre restriction" and "no genre" apart from a real genre.

@@ -17,7 +17,7 @@ namespace Talvenex.MediaCataloger
         private System.Windows.Forms.ColumnHeader chFolderPresent;
         private System.Windows.Forms.Label folderCountLabel;
         private System.Windows.Forms.Button processFoldersButton;
-        private System.Windows.Forms.PictureBox pictureBox1;
+        private System.Windows.Forms.PictureBox folderPictureBox;
         private System.Windows.Forms.Button closeButton;
 
         protected override void Dispose(bool disposing)
@@ -44,9 +44,9 @@ namespace Talvenex.MediaCataloger
             this.processFoldersButton = new System.Windows.Forms.Button();
             this.removeFoldersButton = new System.Windows.Forms.Button();
             this.addFolderButton = new System.Windows.Forms.Button();
-            this.pictureBox1 = new System.Windows.Forms.PictureBox();
+            this.folderPictureBox = new System.Windows.Forms.PictureBox();
             this.closeButton = new System.Windows.Forms.Button();
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.folderPictureBox)).BeginInit();
             this.SuspendLayout();
             // 
             // foldersListView
@@ -133,7 +133,7 @@ namespace Talvenex.MediaCataloger
             this.removeFoldersButton.TabIndex = 2;
             this.removeFoldersButton.Text = "Remove folders";
             this.removeFoldersButton.UseVisualStyleBackColor = true;
-            this.removeFoldersButton.Click += new System.EventHandler(this.removeFolderButton_Click);
+            this.removeFoldersButton.Click += new System.EventHandler(this.removeFoldersButton_Click);
             // 
             // addFolderButton
             // 
@@ -148,15 +148,15 @@ namespace Talvenex.MediaCataloger
             this.addFolderButton.UseVisualStyleBackColor = true;
             this.addFolderButton.Click += new System.EventHandler(this.addFolderButton_Click);
             // 
-            // pictureBox1
+            // folderPictureBox
             // 
-            this.pictureBox1.Image = global::Talvenex.MediaCataloger.Properties.Resources.Folder_24;
-            this.pictureBox1.Location = new System.Drawing.Point(15, 280);
-            this.pictureBox1.Name = "pictureBox1";
-            this.pictureBox1.Size = new System.Drawing.Size(24, 24);
-            this.pictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
-            this.pictureBox1.TabIndex = 5;
-            this.pictureBox1.TabStop = false;
+            this.folderPictureBox.Image = global::Talvenex.MediaCataloger.Properties.Resources.Folder_24;
+            this.folderPictureBox.Location = new System.Drawing.Point(15, 280);
+            this.folderPictureBox.Name = "folderPictureBox";
+            this.folderPictureBox.Size = new System.Drawing.Size(24, 24);
+            this.folderPictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+            this.folderPictureBox.TabIndex = 5;
+            this.folderPictureBox.TabStop = false;
             // 
             // closeButton
             // 
@@ -175,7 +175,7 @@ namespace Talvenex.MediaCataloger
             this.CancelButton = this.closeButton;
             this.ClientSize = new System.Drawing.Size(702, 316);
             this.Controls.Add(this.closeButton);
-            this.Controls.Add(this.pictureBox1);
+            this.Controls.Add(this.folderPictureBox);
             this.Controls.Add(this.processFoldersButton);
             this.Controls.Add(this.folderCountLabel);
             this.Controls.Add(this.removeFoldersButton);
@@ -189,7 +189,7 @@ namespace Talvenex.MediaCataloger
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
             this.Text = "Media Cataloger - Manage Folders";
-            ((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.folderPictureBox)).EndInit();
             this.ResumeLayout(false);
             this.PerformLayout();
 

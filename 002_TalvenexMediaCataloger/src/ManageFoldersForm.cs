@@ -72,11 +72,11 @@ namespace Talvenex.MediaCataloger
 
 
         /// <summary>
-        /// Handles the Click event of the removeFolderButton control.
+        /// Handles the Click event of the removeFoldersButton control.
         /// </summary>
         /// <param name="sender">The source of the event.</param>
         /// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
-        private void removeFolderButton_Click(object sender, EventArgs e)
+        private void removeFoldersButton_Click(object sender, EventArgs e)
         {
             List<ListViewItem> selectedItems = GetFolderListCheckedItems();
 
@@ -151,7 +151,7 @@ namespace Talvenex.MediaCataloger
 
             // foldersImageList holds two images, at indices 0 and 1, so MediaTypeValue chooses one
             // of them as the row icon.
-            item.ImageIndex = (int)folder.MediaTypeValue;
+            item.ImageIndex = folder.MediaTypeValue;
 
             item.SubItems.Add(folder.MediaType.ToString());
             item.SubItems.Add(folder.VideoMetaInfoProviderType.ToString());

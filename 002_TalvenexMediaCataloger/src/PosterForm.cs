@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
+using Talvenex.MediaCatalogerLib.Model;
 
 namespace Talvenex.MediaCataloger
 {
@@ -32,7 +33,7 @@ namespace Talvenex.MediaCataloger
 		/// <summary>
 		/// Open video page on external web browser.
 		/// </summary>
-		private void providerInfoLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
+		private void posterUrlLinkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
 		{
 			this.Cursor = Cursors.WaitCursor;
 			try
@@ -62,13 +63,13 @@ namespace Talvenex.MediaCataloger
 		private void PosterForm_Resize(object sender, EventArgs e)
 		{
 			// Resize picture box height to keep the poster aspect ratio within the available space.
-			var width = this.posterPictureBox.Width * 144 / 100; // Picture height scaled 144%.
+			var height = this.posterPictureBox.Width * MediaCatalogerConstants.StandardPosterHeight / MediaCatalogerConstants.StandardPosterWidth;
 			// This is the space between the top of the picture and the link label. With the
 			// designer layout it is 615 - 12 = 603.
-			var top = this.posterUrlLinkLabel.Top - this.posterPictureBox.Top;
+			var space = this.posterUrlLinkLabel.Top - this.posterPictureBox.Top;
 			// The height is the smaller of 144% of the width and the available space. For example,
 			// a width of 406 gives 584, which fits under 603.
-			this.posterPictureBox.Height = Math.Min(width, top);
+			this.posterPictureBox.Height = Math.Min(height, space);
 		}
 
 		#region Windows Form Designer generated code
@@ -109,7 +110,7 @@ namespace Talvenex.MediaCataloger
 			this.posterUrlLinkLabel.TabIndex = 1;
 			this.posterUrlLinkLabel.TabStop = true;
 			this.posterUrlLinkLabel.Text = "See video information in web browser";
-			this.posterUrlLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.providerInfoLinkLabel_LinkClicked);
+			this.posterUrlLinkLabel.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.posterUrlLinkLabel_LinkClicked);
 			// 
 			// posterPictureBox
 			// 

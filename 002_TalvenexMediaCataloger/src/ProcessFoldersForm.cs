@@ -53,7 +53,7 @@ namespace Talvenex.MediaCataloger
 		private System.Windows.Forms.Label taskLabel;
 		private System.Windows.Forms.ImageList progressImageList;
 		private DoubleBufferedListView progressListView;
-		private System.Windows.Forms.PictureBox pictureBox1;
+		private System.Windows.Forms.PictureBox folderPictureBox;
 		private System.Windows.Forms.ColumnHeader chMessage;
 		private System.Windows.Forms.Button cancelCloseButton;
 		private System.Windows.Forms.PictureBox workingPictureBox;
@@ -134,8 +134,8 @@ namespace Talvenex.MediaCataloger
 		/// </summary>
 		/// <param name="name">Status name.</param>
 		/// <param name="stop">If false status start; otherwise status stop.</param>
-		/// <param name="index">Current track (traversed files) progress.</param>
-		/// <param name="total">Total tracks to traverse.</param>
+		/// <param name="index">Current task number, from 1.</param>
+		/// <param name="total">Number of tasks.</param>
 		private void Processor_OnProcessStepStatus(string name, bool stop, int index, int total)
 		{
 			if (this.InvokeRequired)
@@ -311,9 +311,9 @@ namespace Talvenex.MediaCataloger
 			this.chMessage = new System.Windows.Forms.ColumnHeader();
 			this.cancelCloseButton = new System.Windows.Forms.Button();
 			this.workingPictureBox = new System.Windows.Forms.PictureBox();
-			this.pictureBox1 = new System.Windows.Forms.PictureBox();
+			this.folderPictureBox = new System.Windows.Forms.PictureBox();
 			((System.ComponentModel.ISupportInitialize)(this.workingPictureBox)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this.folderPictureBox)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// fileProcessingLabel
@@ -415,16 +415,16 @@ namespace Talvenex.MediaCataloger
 			this.workingPictureBox.TabIndex = 8;
 			this.workingPictureBox.TabStop = false;
 			// 
-			// pictureBox1
+			// folderPictureBox
 			// 
-			this.pictureBox1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-			this.pictureBox1.Image = global::Talvenex.MediaCataloger.Properties.Resources.Folder_24;
-			this.pictureBox1.Location = new System.Drawing.Point(15, 309);
-			this.pictureBox1.Name = "pictureBox1";
-			this.pictureBox1.Size = new System.Drawing.Size(24, 24);
-			this.pictureBox1.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
-			this.pictureBox1.TabIndex = 6;
-			this.pictureBox1.TabStop = false;
+			this.folderPictureBox.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.folderPictureBox.Image = global::Talvenex.MediaCataloger.Properties.Resources.Folder_24;
+			this.folderPictureBox.Location = new System.Drawing.Point(15, 309);
+			this.folderPictureBox.Name = "folderPictureBox";
+			this.folderPictureBox.Size = new System.Drawing.Size(24, 24);
+			this.folderPictureBox.SizeMode = System.Windows.Forms.PictureBoxSizeMode.AutoSize;
+			this.folderPictureBox.TabIndex = 6;
+			this.folderPictureBox.TabStop = false;
 			// 
 			// ProcessFoldersForm
 			// 
@@ -434,7 +434,7 @@ namespace Talvenex.MediaCataloger
 			this.ControlBox = false;
 			this.Controls.Add(this.workingPictureBox);
 			this.Controls.Add(this.cancelCloseButton);
-			this.Controls.Add(this.pictureBox1);
+			this.Controls.Add(this.folderPictureBox);
 			this.Controls.Add(this.progressListView);
 			this.Controls.Add(this.taskLabel);
 			this.Controls.Add(this.fileProcessingLabel);
@@ -452,7 +452,7 @@ namespace Talvenex.MediaCataloger
 			this.Text = "Manage Folders - Process Folders";
 			this.Load += new System.EventHandler(this.ProcessFoldersForm_Load);
 			((System.ComponentModel.ISupportInitialize)(this.workingPictureBox)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this.pictureBox1)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this.folderPictureBox)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
