@@ -65,9 +65,9 @@ namespace MediaCataloger.Tests
         [Fact]
         public void FilesMissingOnDiskAreRemovedOnTheNextRun()
         {
-            using (var db = TestCatalog.Open(TestPaths.NewFolder("process-missing")))
+            string catalog = TestPaths.NewFolder("process-missing"), location = CopyOfData("music");
+            using (var db = TestCatalog.Open(catalog))
             {
-                string location = CopyOfData("music");
                 var folder = db.MediaFolders.Add(new MediaFolder { Location = location, MediaType = MediaFileType.Audio });
                 db.SaveChanges();
                 Process(db, folder);
@@ -75,6 +75,14 @@ namespace MediaCataloger.Tests
                 Assert.Contains("Remove 02.mp3", Process(db, folder));
                 Assert.Equal(2, db.AudioFiles.Count());
                 Assert.DoesNotContain(db.AudioFiles, x => x.Path.EndsWith("02.mp3"));
+            }
+            // An album whose files are all gone goes too, also after a restart, when its cover is
+            // not loaded yet.
+            File.Delete(Path.Combine(location, "AlbumB", "01.mp3"));
+            using (var db = TestCatalog.Open(catalog))
+            {
+                Assert.Contains("Remove 01.mp3", Process(db, db.MediaFolders.Single()));
+                Assert.Equal(new[] { "Test Album" }, db.Albums.Select(x => x.Album));
             }
         }
 

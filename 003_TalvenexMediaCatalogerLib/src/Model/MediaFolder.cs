@@ -73,9 +73,16 @@ namespace Talvenex.MediaCatalogerLib.Model
             // is being iterated.
             this.Files.ToList().ForEach(delegate(MediaFile x) { x.Remove(db); });
             db.MediaFolders.Remove(this);
+            RemoveAlbumsWithoutFiles(db);
+        }
+
+        /// <summary>
+        /// After this folder's files are removed, removes the albums left without files.
+        /// </summary>
+        public void RemoveAlbumsWithoutFiles(MediaCatalog db)
+        {
             if (MediaType == MediaFileType.Audio)
                 db.Albums.Include(x => x.Cover).ToList().Where(x => x.AudioFiles.Count == 0).ToList().ForEach(delegate(AudioAlbumMetaInfo x) { db.Albums.Remove(x); });
-             
         }
     }
 }

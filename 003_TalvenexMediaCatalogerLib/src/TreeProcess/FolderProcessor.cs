@@ -126,6 +126,7 @@ namespace Talvenex.MediaCatalogerLib.TreeProcess
                         this.FireFileOperation(FileOperation.Remove, x.Path);
                         x.Remove(this.db);
                     });
+                    this.folder.RemoveAlbumsWithoutFiles(this.db);
                     // Saved only when something was removed.
                     this.db.SaveChanges();
                 }
